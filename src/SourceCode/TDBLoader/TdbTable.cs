@@ -45,6 +45,11 @@ namespace TDBLoader
             m_listRecordUnique.Add(dwRecordUnique);	
         }
 
+        public void SetColumnName(StringClass pkColumnName)
+        {
+            m_listColumName.Add(pkColumnName);
+        }
+
         public byte SetRecordData(TDBRecordData pkRecordData, uint dwUnique)
         {
             if (m_mapTdbRecord.ContainsKey(dwUnique))

@@ -21,6 +21,7 @@ namespace TDBLoader
     public enum TDB_SYSTEM_FALG
     {
         TDB_OK = 0,                                 // Lua로 정상 값 넘겨줄 때 쓰는 거 같아요.
+        OK = TDB_OK,
         CANNOT_FIND_TDB_TYPE = 1,                   // TDB_TYPE (TDB_NAME) 대응되는 파일 이름을 못 찾았을 때 세트 
         TDB_FILE_NAME_NULL = 2,                     // TDB_TYPE 대응 되는 파일 이름이 NULL 이면 Flag를 세팅 
         CANNOT_FIND_TDB_FILE_NAME_BY_TYPE = 3,      // 로딩된 파일의 리스트에 요청한 TDB_TYPE 대한 Index가 없을 때 Flag를 세팅
@@ -37,6 +38,7 @@ namespace TDBLoader
 
         FILE_SAVE_FAIL = 14,
         FILE_SAVE_FAIL_RECORD_ZERO = 15,
+        STRING_DATA_OVER = 16,
     }
 
     //테이블 종류

@@ -69,7 +69,14 @@ namespace TDBLoader
 
             for (i = 0; i < dwColumCount; ++i)
             {
-                br.ReadChars(TDBDefine.cnShortTextCount);
+                tempShort = br.ReadChars(TDBDefine.cnShortTextCount);
+
+                if (pkTdbTable.GetColumnCount() <= i)
+                {
+                    StringClass columnName = new StringClass();
+                    columnName.m_string = new string(tempShort).TrimEnd('\0');
+                    pkTdbTable.SetColumnName(columnName);
+                }
 
                 TDB_TYPE eType = (TDB_TYPE)br.ReadUInt32();
                 listColumnType.Add(eType);
