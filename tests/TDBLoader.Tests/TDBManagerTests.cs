@@ -27,6 +27,13 @@ namespace TDBLoader.Tests
             return strFile;
         }
 
+        string Register(uint dwType, uint dwTableIndex, params uint[] adwUniques)
+        {
+            string strFile = TempFile(adwUniques);
+            m_pkManager.AddFileNameByType(dwType, ref strFile, dwTableIndex);
+            return strFile;
+        }
+
         TDBTableManager LoadPath(uint dwTableIndex, params uint[] adwUniques)
         {
             string strFile = TempFile(adwUniques);
@@ -82,12 +89,9 @@ namespace TDBLoader.Tests
         [Fact]
         public void LoadByType_MergesFilesOfOneTableIndexAndSplitsTheNext()
         {
-            string strFirst = TempFile(101, 102);
-            string strSecond = TempFile(201);
-            string strThird = TempFile(301);
-            m_pkManager.AddFileNameByType(cdwType, ref strFirst, 1);
-            m_pkManager.AddFileNameByType(cdwType, ref strSecond, 1);
-            m_pkManager.AddFileNameByType(cdwType, ref strThird, 2);
+            string strFirst = Register(cdwType, 1, 101, 102);
+            string strSecond = Register(cdwType, 1, 201);
+            string strThird = Register(cdwType, 2, 301);
 
             List<TdbFileTypeInfo> listFiles = m_pkManager.GetFileNameByType(cdwType);
             Assert.Equal(new[] { strFirst, strSecond, strThird }, listFiles.ConvertAll(info => info.strFileName));
@@ -170,10 +174,8 @@ namespace TDBLoader.Tests
             }
             Assert.Equal((byte)TDB_SYSTEM_FALG.FIELD_INDEX_OVER, pkTables.GetColumnNameByIndex(cdwType, 1, 4, ref kName));
 
-            string strFirst = TempFile(201);
-            string strSecond = TempFile(202);
-            m_pkManager.AddFileNameByType(cdwType + 1, ref strFirst, 1);
-            m_pkManager.AddFileNameByType(cdwType + 1, ref strSecond, 1);
+            Register(cdwType + 1, 1, 201);
+            Register(cdwType + 1, 1, 202);
             Assert.Equal(OK, m_pkManager.LoadTdbFile(cdwType + 1));
             Assert.Equal(OK, pkTables.GetColumnCount(ref dwCount, cdwType + 1, 1));
             Assert.Equal(4u, dwCount);
@@ -231,10 +233,8 @@ namespace TDBLoader.Tests
             Assert.Equal((byte)TDB_SYSTEM_FALG.CANNOT_FIND_TDB_FILE_NAME_BY_TYPE, byUnregistered);
             Assert.Equal("TDB 타입에 맞는 파일 이름을 찾을수 없음", TDBManager.GetAssertString(byUnregistered));
 
-            string strFirst = TempFile(101, 102);
-            string strSecond = TempFile(102);
-            m_pkManager.AddFileNameByType(cdwType, ref strFirst, 1);
-            m_pkManager.AddFileNameByType(cdwType, ref strSecond, 1);
+            Register(cdwType, 1, 101, 102);
+            Register(cdwType, 1, 102);
             byte byDuplicate = m_pkManager.LoadTdbFile(cdwType);
             Assert.Equal((byte)TDB_SYSTEM_FALG.DUPLICATION_UNIQUE, byDuplicate);
             Assert.Equal("TDB 파일 레코드 유니크가 중복됨", TDBManager.GetAssertString(byDuplicate));
