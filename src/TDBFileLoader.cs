@@ -7,7 +7,6 @@ namespace TDBLoader
     public class TDBFileLoadManager
     {
         char[] tempShort = new char[TDBDefine.cnShortTextCount];
-        char[] tempMedium = new char[TDBDefine.cnMediumTextCount];
         char[] tempLarge = new char[TDBDefine.cnLargeTextCount];
 
         public TDBFileLoadManager()
@@ -29,7 +28,6 @@ namespace TDBLoader
             {
                 uint dwColumCount = 0;
                 uint dwRecordCount = 0;
-                uint dwResult = 0;
 
                 dwColumCount = br.ReadUInt32();
                 dwRecordCount = br.ReadUInt32();
@@ -46,7 +44,6 @@ namespace TDBLoader
 
             uint dwColumCount = 0;
             uint dwRecordCount = 0;
-            uint dwResult = 0;
 
             dwColumCount = br.ReadUInt32();
             dwRecordCount = br.ReadUInt32();
@@ -69,7 +66,7 @@ namespace TDBLoader
 
             for (i = 0; i < dwColumCount; ++i)
             {
-                tempShort = br.ReadChars(TDBDefine.cnShortTextCount);
+                tempShort = br.ReadChars(TDBDefine.cnCulumnNameTextCount);
 
                 if (pkTdbTable.GetColumnCount() <= i)
                 {
@@ -98,7 +95,7 @@ namespace TDBLoader
 
                 for(int j = 0; j < dwColumCount; ++j)
                 {
-                    TDB_TYPE eType = listColumnType[(int)j];
+                    TDB_TYPE eType = listColumnType[j];
 
                     byResult = SettingRecordData(pkRecordData, br, eType);
                     if (byResult != (byte)TDB_SYSTEM_FALG.OK)
@@ -125,8 +122,6 @@ namespace TDBLoader
                 case TDB_TYPE.TDB_TEXT_MEDIUM:
                 case TDB_TYPE.TDB_TEXT_LARGE:
                     {
-                        tempLarge.Initialize();
-
                         int size = br.ReadInt32();
 
                         tempLarge = br.ReadChars(size);
@@ -142,8 +137,8 @@ namespace TDBLoader
                     }break;
                 case TDB_TYPE.TDB_FLOAT:
                     {
-                        float dwFloat = br.ReadSingle();
-                        pkRecordData.Add(dwFloat, eType);
+                        float fSingle = br.ReadSingle();
+                        pkRecordData.Add(fSingle, eType);
                     }break;
                 default:
                     return (byte)TDB_SYSTEM_FALG.TDB_DATA_TYPE_ERROR;
