@@ -185,7 +185,7 @@ namespace TDBLoader
             }
         }
 
-        private System.Collections.Generic.Dictionary<uint, List<TdbFileTypeInfo>> m_mapTdbFileName;
+        private Dictionary<uint, List<TdbFileTypeInfo>> m_mapTdbFileName;
 
         private TDBFileLoadManager m_pkTdbFileLoadMgr = null;
         private TDBTableManager m_pkTdbTableMgr = null;

@@ -203,10 +203,10 @@ namespace TDBLoader
 
         public byte GetColumnNameByIndex(ref StringClass outValue, uint dwColumnIndex)
         {
-            if ((uint)m_listColumName.Count <= dwColumnIndex)
+            if (m_listColumName.Count <= dwColumnIndex)
                 return (byte)TDB_SYSTEM_FALG.FIELD_INDEX_OVER;
 
-            outValue.m_string = (m_listColumName[(int)dwColumnIndex]).m_string;
+            outValue.m_string = m_listColumName[(int)dwColumnIndex].m_string;
 
             return (byte)TDB_SYSTEM_FALG.OK;
         }
